@@ -1498,8 +1498,9 @@ namespace FixYourVowels
             if (settings.ShowDialog() == DialogResult.OK)
             {
                 // The new rate is read by the capture handler and by DSound when the microphone is
-                // next opened.
+                // next opened; the recorder is made anew to capture at it.
                 PersonInfo.sampleRate = settings.sampleRate;
+                streamSound = new StreamSound(this.Handle, PersonInfo.sampleRate);
 
             }
         }

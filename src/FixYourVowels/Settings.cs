@@ -7,7 +7,7 @@ using System.IO;
 namespace FixYourVowels
 {
     /// <summary>
-    /// Dialog that reads Conf\Settings.ini when constructed, shows the values and writes them back
+    /// Dialog that reads conf\Settings.ini when constructed, shows the values and writes them back
     /// on Submit.
     /// </summary>
     public class Settings : Form
@@ -220,7 +220,7 @@ namespace FixYourVowels
 
             try
             {
-                using (StreamReader sReader = new StreamReader(Application.StartupPath + @"\Conf\Settings.ini"))
+                using (StreamReader sReader = new StreamReader(Application.StartupPath + @"\conf\Settings.ini"))
                 {
                     String curLine;
                     while ((curLine = sReader.ReadLine()) != null)
@@ -301,7 +301,8 @@ namespace FixYourVowels
             // Female maps to 11000, and anything else maps to the default of 10000.
             sampleRate = radioButtonGenderFemale.Checked ? 11000 : def_sampleRate;
             showPersonInfo = checkBoxUsePersonInfo.Checked;
-            using (StreamWriter sWriter = new StreamWriter(Application.StartupPath + @"\Conf\Settings.ini"))
+            fileName = textBoxFileName.Text;
+            using (StreamWriter sWriter = new StreamWriter(Application.StartupPath + @"\conf\Settings.ini"))
             {
                 // Lines are written as "Key = value". The constructor trims both sides, so the
                 // spaces around '=' are dropped on reading.

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 
 namespace Phonetic {
 	public partial class AllFormantsRec {
@@ -29,6 +30,21 @@ namespace Phonetic {
 
 		public int GetFrameByTime(double time) {
 			return (int)((time - frameLength/2)/stepSize);
+		}
+
+		/// <summary>
+		/// One line a frame: its time, then the frequency and bandwidth of each of its formants,
+		/// tab-separated.
+		/// </summary>
+		public string[] List() {
+			string[] lines = new string[numOfFrames];
+			for (int i=0; i<numOfFrames; i++) {
+				StringBuilder line = new StringBuilder(GetTimeByIndex(i).ToString());
+				foreach (FormantRec f in fr[i].formants)
+					line.Append("\t" + f.formant + "\t" + f.bandwidth);
+				lines[i] = line.ToString();
+			}
+			return lines;
 		}
 
 		public void ListToFile(string fileName) {
