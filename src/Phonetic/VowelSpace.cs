@@ -128,9 +128,9 @@ namespace Phonetic
 		}
 
 		/// <summary>
-		/// The F1 and F2 ranges go from the lowest to the highest corner vowel, widened by 15 % on
+		/// The F1 and F2 ranges go from the lowest to the highest corner vowel, widened by 25 % on
 		/// each side so the corners are not on the edge: F1 corners from 300 to 750 Hz give an
-		/// axis from 232 to 818 Hz.
+		/// axis from 187 to 862 Hz.
 		/// </summary>
 		public void SetAxes(FormantTableRec corners, bool yAxeOnTop, bool axeHideMinus)
 		{
@@ -140,8 +140,8 @@ namespace Phonetic
 			int[] f2 = (int[])corners.f2.Clone();
 			Array.Sort(f1);
 			Array.Sort(f2);
-			double extra1 = 0.15 * (f1[f1.Length-1] - f1[0]);
-			double extra2 = 0.15 * (f2[f2.Length-1] - f2[0]);
+			double extra1 = 0.25 * (f1[f1.Length-1] - f1[0]);
+			double extra2 = 0.25 * (f2[f2.Length-1] - f2[0]);
 			f1Min = f1[0] - extra1;
 			f1Max = f1[f1.Length-1] + extra1;
 			f2Min = f2[0] - extra2;
