@@ -49,18 +49,21 @@ namespace FixYourVowels.Tests
             return true;
         }
 
-        public static int Main(string[] args)
+        /// <summary>
+        /// The child: runs one test. It exits at once, as capture threads may still be waiting.
+        /// </summary>
+        public static void Main(string[] args)
         {
             try
             {
                 Type type = typeof(Host).Assembly.GetType(args[0]);
                 type.GetMethod(args[1]).Invoke(Activator.CreateInstance(type), null);
-                return 0;
+                Environment.Exit(0);
             }
             catch (TargetInvocationException e)
             {
                 Console.WriteLine(e.InnerException);
-                return 1;
+                Environment.Exit(1);
             }
         }
 
@@ -150,6 +153,7 @@ namespace FixYourVowels.Tests
         {
             string speaker = Path.Combine(Folder, "speaker");
             if (Directory.Exists(speaker)) Directory.Delete(speaker, true);
+            Directory.CreateDirectory(speaker);
             if (Directory.Exists(Path.Combine(Folder, "Users"))) Directory.Delete(Path.Combine(Folder, "Users"), true);
             Environment.SetEnvironmentVariable("DIRECTSOUND_MIC_WAV", Path.Combine(Folder, "data", micFile));
             Environment.SetEnvironmentVariable("DIRECTSOUND_SPEAKER_DIR", speaker);
