@@ -275,10 +275,15 @@ namespace FixYourVowels
 		/// </sumary>
 		private void DrawGraph() 
 		{
+			// The capture handler sets new data and resets the scale from its own thread, also
+			// while this paints: drawing from one copy of them keeps the loop below from stalling
+			// on a scale of 0.
+			AudioData audioData = this.audioData;
 			if (audioData == null) 
 			{
 				return;
 			}
+			double samplesPerPixel = this.samplesPerPixel > 0 ? this.samplesPerPixel : (double)audioData.length / rect.Width;
 
 			// Move origin to bottom left corner of panel.
 			g.TranslateTransform(rect.Left, this.Height - rect.Top);

@@ -35,7 +35,11 @@ namespace FixYourVowels.Tests
             info.RedirectStandardOutput = true;
             info.WorkingDirectory = Folder;
             info.EnvironmentVariables["FYV_CHILD"] = "1";
+            // A test may change the program's settings files; they are put back after it.
+            string[] conf = Directory.GetFiles(Path.Combine(Folder, "conf"));
+            string[] shipped = Array.ConvertAll(conf, File.ReadAllText);
             using (Process process = Process.Start(info))
+            try
             {
                 var output = process.StandardOutput.ReadToEndAsync();
                 // A message box the test did not expect waits for a click that never comes.
@@ -45,6 +49,10 @@ namespace FixYourVowels.Tests
                     Assert.Fail("Timed out, a dialog left open?\n" + output.Result);
                 }
                 Assert.True(process.ExitCode == 0, output.Result);
+            }
+            finally
+            {
+                for (int i = 0; i < conf.Length; i++) File.WriteAllText(conf[i], shipped[i]);
             }
             return true;
         }
