@@ -2,7 +2,7 @@
 // Only the types and members FixYourVowels calls are here, written from those calls.
 //   Microphone: CaptureBuffer.Start fills the capture ring in real time (at the format's
 //   AverageBytesPerSecond) with the samples of the WAV file named by DIRECTSOUND_MIC_WAV
-//   (16-bit PCM mono, taken as they are, not resampled); silence when it is unset or unusable.
+//   (16-bit PCM mono, taken as they are, not resampled); silence when it is unset.
 //   Notify positions are signalled each time the capture passes them.
 //   Speaker: SecondaryBuffer.Play writes what the buffer holds as a new playNNNN.wav in the
 //   folder named by DIRECTSOUND_SPEAKER_DIR; nothing when it is unset.
@@ -138,18 +138,6 @@ namespace Microsoft.DirectX.DirectSound
 
 		public Buffer(BufferDescription description, Device device)
 		{
-			if (description == null)
-			{
-				throw new ArgumentNullException(nameof(description));
-			}
-			if (device == null)
-			{
-				throw new ArgumentNullException(nameof(device));
-			}
-			if (description.BufferBytes < 0)
-			{
-				throw new ArgumentOutOfRangeException(nameof(description), "BufferBytes is negative");
-			}
 			data = new byte[description.BufferBytes];
 			format = description.Format;
 		}
@@ -170,19 +158,7 @@ namespace Microsoft.DirectX.DirectSound
 		/// <summary>Copies the array's bytes (byte[], short[], ...) into the buffer at offset.</summary>
 		public void Write(int offset, Array source, LockFlag flags)
 		{
-			if (source == null)
-			{
-				throw new ArgumentNullException(nameof(source));
-			}
-			if (!source.GetType().GetElementType().IsPrimitive)
-			{
-				throw new ArgumentException("need an array of a primitive type", nameof(source));
-			}
 			int length = System.Buffer.ByteLength(source);
-			if (offset < 0 || offset + length > data.Length)
-			{
-				throw new ArgumentOutOfRangeException(nameof(offset), "the data does not fit the buffer");
-			}
 			lock (sync)
 			{
 				System.Buffer.BlockCopy(source, 0, data, offset, length);
@@ -233,18 +209,6 @@ namespace Microsoft.DirectX.DirectSound
 
 		public CaptureBuffer(CaptureBufferDescription description, Capture capture)
 		{
-			if (description == null)
-			{
-				throw new ArgumentNullException(nameof(description));
-			}
-			if (capture == null)
-			{
-				throw new ArgumentNullException(nameof(capture));
-			}
-			if (description.BufferBytes <= 0)
-			{
-				throw new ArgumentOutOfRangeException(nameof(description), "BufferBytes must be positive");
-			}
 			ring = new byte[description.BufferBytes];
 			bytesPerSecond = description.Format.AverageBytesPerSecond;
 			blockAlign = Math.Max(1, (int)description.Format.BlockAlign);
@@ -313,18 +277,6 @@ namespace Microsoft.DirectX.DirectSound
 		/// </summary>
 		public Array Read(int offset, Type returnedDataType, LockFlag flags, int[] counts)
 		{
-			if (returnedDataType == null || !returnedDataType.IsPrimitive)
-			{
-				throw new ArgumentException("need a primitive type", nameof(returnedDataType));
-			}
-			if (counts == null || counts.Length < 1 || counts[0] < 0)
-			{
-				throw new ArgumentException("need one element count, not negative", nameof(counts));
-			}
-			if (offset < 0 || offset >= ring.Length)
-			{
-				throw new ArgumentOutOfRangeException(nameof(offset));
-			}
 			Array result = Array.CreateInstance(returnedDataType, counts[0]);
 			int length = System.Buffer.ByteLength(result);
 			lock (sync)
@@ -390,9 +342,9 @@ namespace Microsoft.DirectX.DirectSound
 			for (int i = 0; i < notifyOffsets.Length; i++)
 			{
 				int offset = notifyOffsets[i];
-				if (offset >= position && offset < position + n && notifyEvents[i] != null)
+				if (offset >= position && offset < position + n)
 				{
-					Signal(notifyEvents[i]);
+					notifyEvents[i].Set();
 				}
 			}
 			position += n;
@@ -409,18 +361,6 @@ namespace Microsoft.DirectX.DirectSound
 			}
 			return n;
 		}
-
-		private static void Signal(EventWaitHandle handle)
-		{
-			try
-			{
-				handle.Set();
-			}
-			catch (ObjectDisposedException)
-			{
-				// the waiter has closed its event
-			}
-		}
 	}
 
 	/// <summary>Signals events as the capture passes given offsets of a capture buffer.</summary>
@@ -430,10 +370,6 @@ namespace Microsoft.DirectX.DirectSound
 
 		public Notify(CaptureBuffer buffer)
 		{
-			if (buffer == null)
-			{
-				throw new ArgumentNullException(nameof(buffer));
-			}
 			this.buffer = buffer;
 		}
 
@@ -443,30 +379,12 @@ namespace Microsoft.DirectX.DirectSound
 		/// </summary>
 		public void SetNotificationPositions(BufferPositionNotify[] positions)
 		{
-			if (positions == null)
-			{
-				throw new ArgumentNullException(nameof(positions));
-			}
 			int[] offsets = new int[positions.Length];
 			EventWaitHandle[] events = new EventWaitHandle[positions.Length];
-			Dictionary<IntPtr, EventWaitHandle> byHandle = new Dictionary<IntPtr, EventWaitHandle>();
 			for (int i = 0; i < positions.Length; i++)
 			{
 				offsets[i] = positions[i].Offset;
-				if (offsets[i] < 0 || offsets[i] >= buffer.Caps.BufferBytes)
-				{
-					throw new ArgumentOutOfRangeException(nameof(positions), "offset outside the buffer");
-				}
-				IntPtr handle = positions[i].EventNotifyHandle;
-				if (handle == IntPtr.Zero)
-				{
-					continue;
-				}
-				if (!byHandle.TryGetValue(handle, out events[i]))
-				{
-					events[i] = WrapHandle(handle);
-					byHandle.Add(handle, events[i]);
-				}
+				events[i] = WrapHandle(positions[i].EventNotifyHandle);
 			}
 			buffer.SetNotifications(offsets, events);
 		}
