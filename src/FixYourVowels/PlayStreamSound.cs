@@ -9,10 +9,8 @@ namespace FixYourVowels {
 	internal class PlayStreamSound {
 		private Device device;
 		private SecondaryBuffer secondaryBuffer;
-		private int samplesPerSecond;
 
 		public PlayStreamSound(IntPtr handle, int samplesPerSecond) {
-			this.samplesPerSecond = samplesPerSecond;
 			try {
 				device = new Device();
 				device.SetCooperativeLevel(handle, CooperativeLevel.Priority);

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Linq;
 using System.Windows.Forms;
 
 using FixYourVowels;
@@ -136,16 +137,12 @@ namespace Phonetic
 		{
 			this.isAxeLabelsOnTop = yAxeOnTop;
 			this.isAxeHideMinus = axeHideMinus;
-			int[] f1 = (int[])corners.f1.Clone();
-			int[] f2 = (int[])corners.f2.Clone();
-			Array.Sort(f1);
-			Array.Sort(f2);
-			double extra1 = 0.25 * (f1[f1.Length-1] - f1[0]);
-			double extra2 = 0.25 * (f2[f2.Length-1] - f2[0]);
-			f1Min = f1[0] - extra1;
-			f1Max = f1[f1.Length-1] + extra1;
-			f2Min = f2[0] - extra2;
-			f2Max = f2[f2.Length-1] + extra2;
+			double extra1 = 0.25 * (corners.f1.Max() - corners.f1.Min());
+			double extra2 = 0.25 * (corners.f2.Max() - corners.f2.Min());
+			f1Min = corners.f1.Min() - extra1;
+			f1Max = corners.f1.Max() + extra1;
+			f2Min = corners.f2.Min() - extra2;
+			f2Max = corners.f2.Max() + extra2;
 		}
 
 		public void SetAxeAttr(Color axeColor, float axeWidth, Color textColor, Font font)
