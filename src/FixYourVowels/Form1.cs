@@ -1507,7 +1507,10 @@ namespace FixYourVowels
 
         private void calibrationToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            // The capture event is static: while the dialog is open, its recordings reach it alone.
+            StreamSound.captureDoneEventHandler -= new StreamSound.CaptureDoneEventHandler(this.StreamSound_captureDoneEventHandler);
             calibrateUser.ShowDialog();
+            StreamSound.captureDoneEventHandler += new StreamSound.CaptureDoneEventHandler(this.StreamSound_captureDoneEventHandler);
             // Only the user corner vowels are refreshed after calibration; the axes and native
             // corners keep their earlier values.
             vowelSpace.SetUserVowelCorners(calibrateUser.GetUserCornerVowel('a'),

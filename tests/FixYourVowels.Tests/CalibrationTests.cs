@@ -14,12 +14,12 @@ namespace FixYourVowels.Tests
         {
             Environment("" + vowel);
             Label label = Host.Get<Label>(dialog, "label" + char.ToUpper(vowel));
-            string before = label.Text;
+            label.Text = "";
             Button button = Host.Get<Button>(dialog, "button" + char.ToUpper(vowel));
             Host.Call(dialog, "buttonVowel_MouseDown", button, null);
             Host.Pump(1.2);
             Host.Call(dialog, "buttonVowel_MouseUp", button, null);
-            Host.WaitFor(() => label.Text != before, "the measured " + vowel);
+            Host.WaitFor(() => label.Text != "", "the measured " + vowel);
         }
 
         private static void Environment(string vowel)
@@ -61,6 +61,10 @@ namespace FixYourVowels.Tests
             Assert.Same(loaded.calibration, NormRec.calibration);
             Host.Get<CheckBox>(form, "checkBoxShowUser").Checked = true;
             Assert.Equal(a, Host.Get<int[]>(Host.Get<VowelSpace>(form, "vowelSpace"), "userCornerA"));
+
+            // Tools > Calibration records into the dialog alone, not as a recording of the item.
+            Host.Answering(() => Host.Call(form, "calibrationToolStripMenuItem_Click", null, null), f => { Say((CalibrateUser)f, 'i'); f.Close(); });
+            Assert.Empty(Directory.GetFiles(Path.Combine(Host.Folder, "Users", "User"), "*.wav"));
             form.Close();
         }
     }
