@@ -97,7 +97,7 @@ public class AudioData
 
 		/// <summary>
 		/// Reads the whole file, copies its format into both this object and audioFormat, then
-		/// normalizes the left channel into left.
+		/// normalizes the left channel into left and the right one into right.
 		/// </summary>
 		public AudioData(string fileName,bool fromZero)
 		{
@@ -119,8 +119,7 @@ public class AudioData
 
 			duration = audioFormat.duration = wf.duration;
 
-			// Normalize always writes into left from leftOrig, so the right-channel call below
-			// also overwrites left rather than filling right.
+			// Each channel is normalized into its own array; a mono file's right is its left.
 			Normalize(leftOrig ,fromZero);
 
 			if(channels>1)
@@ -168,8 +167,7 @@ public class AudioData
 			sampleRate = audioFormat.sampleRate = wf.sampleRate;
 			duration = audioFormat.duration = wf.duration;
 
-			// With normalize false, left stays null, so Scale below would fail on a positive
-			// scale.
+			// With normalize false, left stays null, so there is nothing to scale.
 			if (normalize)
 			{ 
 				Normalize(leftOrig ,fromZero);
@@ -178,7 +176,7 @@ public class AudioData
 					Normalize(rightOrig ,fromZero);
 			}
 
-			if(scale > 0)
+			if(normalize && scale > 0)
 				Scale( scale );
 		}
 
@@ -225,8 +223,8 @@ public class AudioData
 			for(int i=1;i<x.Length;i++)
 			{ 
 				// Expects +/- 1.0 input; exactly 1.0 gives 32768, which is outside the short
-				// range, so the cast does not yield a clean clip.
-				short tmps = ((short)Math.Round(x[i]*32768,0));
+				// range, so it is clipped to 32767.
+				short tmps = ((short)Math.Min(Math.Round(x[i]*32768,0), short.MaxValue));
 				byte[] tmpc = BitConverter.GetBytes ( tmps );
 				Array.Copy ( tmpc,  0, tmpb, (i-1)* tmpc.Length, tmpc.Length );
 			}
@@ -244,7 +242,7 @@ public class AudioData
 
 			for(int i=1;i<x.Length;i++)
 			{ 
-				short tmps = ((short)Math.Round(x[i]*32768,0));
+				short tmps = ((short)Math.Min(Math.Round(x[i]*32768,0), short.MaxValue));
 				byte[] tmpc = BitConverter.GetBytes ( tmps );
 				Array.Copy ( tmpc,  0, tmpb, (i-1)* tmpc.Length, tmpc.Length );
 			}
@@ -263,8 +261,8 @@ public class AudioData
 			for(int i=1;i<x.Length;i++)
 			{ 
 				// Input in the 0.0 - 1.0 range is shifted by 0.5 so it is centred on zero before
-				// the 16-bit conversion.
-				short tmps = ((short)Math.Round((x[i]-0.5)*32768,0));
+				// the 16-bit conversion, which undoes the division by 65536 of Normalize.
+				short tmps = ((short)Math.Min(Math.Round((x[i]-0.5)*65536,0), short.MaxValue));
 				byte[] tmpc = BitConverter.GetBytes ( tmps );
 				Array.Copy ( tmpc,  0, tmpb, (i-1)* tmpc.Length, tmpc.Length );
 			}
@@ -366,18 +364,20 @@ public class AudioData
 		public void Normalize( int[] d, bool fromZero)
 		{
 			// Index 0 is left at 0.0 and conversion starts at 1, in line with the 1-based sample
-			// arrays.
-			left = new double[leftOrig.Length];
+			// arrays. The right channel's samples go to right; any others go to left, and to
+			// right too until a right channel of their own is normalized, as for a mono file.
+			double[] x = new double[d.Length];
+			if (d == rightOrig && d != leftOrig) right = x; else left = right = x;
 
 			if(fromZero)// used in MATLAB
 			{ // 0 to 1
-				for(int i=1;i<left.Length;i++)
-					left[i]=(double)(leftOrig[i] + 32768)/65536;
+				for(int i=1;i<x.Length;i++)
+					x[i]=(double)(d[i] + 32768)/65536;
 				return;
 			}
 
-			for(int i=1;i<left.Length;i++)
-				left[i]=(double)(d[i]) /32768;
+			for(int i=1;i<x.Length;i++)
+				x[i]=(double)(d[i]) /32768;
 		}
 
 		/// <summary>

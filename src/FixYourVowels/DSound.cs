@@ -211,6 +211,8 @@ namespace FixYourVowels
         {
 
             SecondaryBuffer sb = new SecondaryBuffer(bufferDesc, device);
+            // The buffer that plays is the one that StopSound stops.
+            buffer = sb;
 
             short[] sndArray = (short[])captureBuffer.Read(0, typeof(short), LockFlag.None, new int[] { outputBufferSize / 2 });
             sb.Write(0, sndArray, LockFlag.EntireBuffer);

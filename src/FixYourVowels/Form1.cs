@@ -783,8 +783,10 @@ namespace FixYourVowels
             wavGraphUserStartY = textGridUserStartY - distanceTextGrids - wavGraphUserHeight;
 
             labelFrontBack.Font = new Font("Times New Roman", 12, FontStyle.Bold);
-            labelFrontBack.Text = SpecLabel.ExtendString(this.CreateGraphics(), "Front <=", "=", "=> Back (Hz)", vowelGraphWidth, 19, labelFrontBack.Font, StringFormatFlags.NoWrap);
-            System.Drawing.RectangleF rect = (SpecLabel.MeasureStringWidth(this.CreateGraphics(), labelFrontBack.Text, labelFrontBack.Font, StringFormatFlags.NoWrap));
+            Graphics graphics = this.CreateGraphics();
+            labelFrontBack.Text = SpecLabel.ExtendString(graphics, "Front <=", "=", "=> Back (Hz)", vowelGraphWidth, 19, labelFrontBack.Font, StringFormatFlags.NoWrap);
+            System.Drawing.RectangleF rect = (SpecLabel.MeasureStringWidth(graphics, labelFrontBack.Text, labelFrontBack.Font, StringFormatFlags.NoWrap));
+            graphics.Dispose();
             labelFrontBack.Size = new Size((int)rect.Width,(int)rect.Height);
             // The axis label is padded with "=" up to about the chart width and centred over it: x
             // = 50 + (500 - label width) / 2.
@@ -1347,6 +1349,8 @@ namespace FixYourVowels
 
         private void buttonRecord_MouseUp(object sender, MouseEventArgs e)
         {
+            // A press that MouseDown refused started nothing to end.
+            if (recordButtonStatus != RecordButtonStatus.Rec) { return; }
             buttonRecord.BackColor = UserData.RecordingButtonRecInactiveBackColor;
             streamSound.recordBusy = false;
             recordButtonStatus = RecordButtonStatus.Nothing;
@@ -1368,6 +1372,7 @@ namespace FixYourVowels
 
         private void buttonPlayRec_MouseUp(object sender, MouseEventArgs e)
         {
+            if (recordButtonStatus != RecordButtonStatus.PlayRec) { return; }
             Thread.Sleep(100);
             // Busy is set before recordBusy is cleared. A Done left over from an earlier capture
             // therefore cannot end the wait in checkForFileReady; only the handler for this

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace FixYourVowels {
 	public class FormantTableRec {
@@ -72,13 +73,14 @@ namespace FixYourVowels {
 				for (i=start; n<numItems; n++, i+=6) {
 					vowel[n] = parts[i];
 
-					if (parts[i+1] != "") fc[n] = Convert.ToDouble(parts[i+1]);
+					// The times are written with a point, whatever the system's culture.
+					if (parts[i+1] != "") fc[n] = Convert.ToDouble(parts[i+1], CultureInfo.InvariantCulture);
 					else fc[n] = 0;
 
-					if (parts[i+2] != "") fs[n] = Convert.ToDouble(parts[i+2]);
+					if (parts[i+2] != "") fs[n] = Convert.ToDouble(parts[i+2], CultureInfo.InvariantCulture);
 					else fs[n] = 0;
 
-					if (parts[i+3] != "") fe[n] = Convert.ToDouble(parts[i+3]);
+					if (parts[i+3] != "") fe[n] = Convert.ToDouble(parts[i+3], CultureInfo.InvariantCulture);
 					else fe[n] = 0;
 
 					if (parts[i+4] != "") f1[n] = Convert.ToInt32(parts[i+4]);

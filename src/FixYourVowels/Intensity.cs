@@ -230,9 +230,8 @@ namespace FixYourVowels
 
             int nextTime = stepSamples * 2;
 
-            // intensity[0] is the unused slot, so the first sample after the zero run also carries
-            // 0.
-            double onevalue = (((intensity[0] / 100)));
+            // Frame 1 starts at the first sample after the zero run.
+            double onevalue = (((intensity[1] / 100)));
             int ef = 1;
             int firstSample = 0;
             for (; firstSample <= halfWindowSamples; firstSample++)
@@ -240,7 +239,9 @@ namespace FixYourVowels
                 envelope[firstSample] = 0D;
             }
 
-            nextTime = firstSample;
+            // A sample takes the value before the step is tested, so the next frame starts two
+            // samples after nextTime: frame 1 holds stepSamples samples.
+            nextTime = firstSample + stepSamples - 2;
             for (int i = firstSample; i < x.Length; i++)
             {
 
@@ -259,7 +260,7 @@ namespace FixYourVowels
                 }
             }
 
-            Sound soundInt = new Sound(envelope, samplesPerSecond);
+            Sound soundInt = new Sound(envelope, samplesPerSecond, 0);
             return soundInt;
         }
 

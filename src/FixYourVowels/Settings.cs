@@ -74,6 +74,7 @@ namespace FixYourVowels
             // 
             // comboBoxLPCOrder
             // 
+            this.comboBoxLPCOrder.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.comboBoxLPCOrder.FormattingEnabled = true;
             this.comboBoxLPCOrder.Location = new System.Drawing.Point(29, 48);
             this.comboBoxLPCOrder.Name = "comboBoxLPCOrder";
@@ -284,7 +285,12 @@ namespace FixYourVowels
 
         private void SetControls()
         {
-            // Order 12 selects index 2. An order outside 10..16 gives an index outside the list.
+            // Order 12 selects index 2. An order outside 10..16, which the list cannot show, is
+            // taken as the default.
+            if (lpcOrder < 10 || lpcOrder > 16)
+            {
+                lpcOrder = def_lpcOrder;
+            }
             comboBoxLPCOrder.SelectedIndex = lpcOrder - 10;
             // Changing a radio button runs its CheckedChanged handler, which rewrites sampleRate.
             // A rate other than 11000 or the default leaves neither button checked.

@@ -161,8 +161,8 @@ internal class Sound{
     public void Scale(double value){
         double max = GetMaximum();
 
-        // For silent input max is double.Epsilon, so the scale becomes huge rather than dividing
-        // by zero.
+        // A silent or empty sound has no peak to scale to and is kept as it is.
+        if(max <= double.Epsilon) return;
         double scale = value/max;
 
         for(int i=1;i<=numOfSamples;i++) 
@@ -204,7 +204,7 @@ internal class Sound{
     /// </summary>
     /// <returns>Maximum  sound sample value</returns>
     public  double GetMaximum(){
-        // Seeding with +/- Epsilon instead of zero makes an all-zero signal return Epsilon, not 0.
+        // Seeded with +/- Epsilon: an all-zero signal returns 0, an empty one Epsilon.
         double minValue = double.Epsilon;
         double maxValue = double.Epsilon *-1 ;
         for(int i=1;i<=numOfSamples;i++) {
@@ -362,6 +362,12 @@ internal class Sound{
         for(;audioSampleEnd > 0;audioSampleEnd --){
             if( lp.x[audioSampleEnd] > valueBoundary && lp.x[audioSampleEnd] != 0)
                 break;
+        }
+
+        // Then, as when no frame passes, the frame range is kept.
+        if(audioSampleEnd < audioSampleStart){
+            audioSampleStart = startSample;
+            audioSampleEnd = endSample;
         }
 
         return sound.Extract(audioSampleStart,audioSampleEnd);

@@ -39,6 +39,8 @@ namespace FixYourVowels
             string newPhonetic = ExtendString(e.Graphics, part1, part2, part3, Width, Height, Font, format.FormatFlags);
 
             e.Graphics.DrawString(newPhonetic, Font, brshColor, 0, 0, format);
+            brshColor.Dispose();
+            format.Dispose();
         }
 
         /// <summary>
@@ -87,6 +89,8 @@ namespace FixYourVowels
 
             Region[] regions = graphics.MeasureCharacterRanges(text, font, rect, format);
             rect = regions[0].GetBounds(graphics);
+            regions[0].Dispose();
+            format.Dispose();
 
             return rect;
         }

@@ -244,6 +244,9 @@ namespace FixYourVowels {
 		/// </summary>
 		public void PlaySound() {
 			SecondaryBuffer sbuff = new SecondaryBuffer(bufferDesc, device);
+			// The buffer that plays is the one that devBuf holds and StopSound stops.
+			devBuf = new SecondaryBuffer[] { sbuff };
+			buffer = sbuff;
 			// Copies the whole capture buffer from offset 0, so playback covers the full 10-second
 			// ring regardless of what was recorded.
 			byte[] captureData = (byte[]) captureBuffer.Read(0, typeof(byte), LockFlag.None, new int[1] { outputBufferSize });

@@ -635,10 +635,9 @@ namespace FixYourVowels
             // This is a 1-based line counter used only in the error message, so the user can
             // locate the bad line.
             int c = 1;
-            // The reader is not disposed on either path, so the file handle stays open until the
-            // reader is finalized.
-            StreamReader sr = File.OpenText(fileName);
+            // The reader is closed whether the file loads or a line throws.
             string input;
+            using (StreamReader sr = File.OpenText(fileName))
             while((input = sr.ReadLine()) != null)
             {
               // A line must contain exactly one '='. Empty lines and comment lines therefore fail

@@ -82,8 +82,9 @@ namespace FixYourVowels
 					DrawMidLine();
 				}
 				// DrawGraph moves and flips the shared Graphics, so the axis, border and mid line
-				// must be drawn before it.
+				// must be drawn before it, and the selection after it once that is undone.
 				DrawGraph();
+				g.ResetTransform();
 
 				// The shaded span is the same whichever way the mouse was dragged; equal ends give
 				// zero width.
@@ -92,14 +93,14 @@ namespace FixYourVowels
 				SolidBrush brush = new SolidBrush(Color.FromArgb(128,0,0,0));
 
 				e.Graphics.FillRectangle(brush, start, 0 , end-start, e.Graphics.VisibleClipBounds.Height);
+				brush.Dispose();
 			}
 		}
 
 		protected override void OnMouseWheel(MouseEventArgs mea)
 		{
-			// Only the sign matters. A delta of 30 with 3 lines gives 90 / 120 = 0, which falls
-			// through to zoom out.
-			if(mea.Delta * SystemInformation.MouseWheelScrollLines / 120 > 0) 
+			// Only the sign matters: a wheel turned up, even by less than a notch, zooms in.
+			if(mea.Delta > 0) 
 			{ 
 				ZoomIn();
 			} 
@@ -227,13 +228,14 @@ namespace FixYourVowels
 			int pixelsPerSecond = (int)(axeXMark * audioData.sampleRate/samplesPerPixel);
 			// With more than ten marks the spacing becomes a tenth of the duration rounded up to
 			// the next 0.25 s: 2 s gives 0.2, then (int)(0.8) + 1 = 1, so 0.25 s, or 110 pixels in
-			// the example above.
+			// the example above; the marks are counted anew, 0 to 8 for the 2 s.
 			if(numSeconds > 10)
 			{
 				double SPixels = audioData.duration/10;
 				int xOffset = (int)(SPixels / 0.25) + 1;
 				SPixels = 0.25 * xOffset;
 				pixelsPerSecond = (int)(SPixels * audioData.sampleRate/samplesPerPixel);
+				numSeconds = (int)(audioData.duration / SPixels);
 			}
 
 			// A spacing of 0 or 1 pixel would pile the marks together, so none are drawn.
@@ -348,7 +350,7 @@ namespace FixYourVowels
 						tmpY += (audioData.left[j+outStart]*this.Height);
 					}
 				}
-				tmpY = tmpY / (Math.Floor(samplesPerPixel)+1);
+				tmpY = tmpY / Math.Ceiling(samplesPerPixel);
 				if (i > 0) 					g.DrawLine(penGraph, oldX, oldY, i, (int) tmpY);
 				oldX = i;
 				oldY = (int) tmpY;
@@ -357,8 +359,9 @@ namespace FixYourVowels
 			}
 			else if(samplesPerPixel < 1) { // to use linear interpolation: mathematically greater and is closer to the graph on Sound Forge
 				// virtualIndex falls between two samples and the value is taken on the line
-				// between them: at 10.25 it is y10 + 0.25 * (y11 - y10).
-				double add1 = Math.Floor(virtualIndex), add2 = Math.Ceiling(virtualIndex);
+				// between them: at 10.25 it is y10 + 0.25 * (y11 - y10). Past the last sample it
+				// stays at the last sample.
+				double add1 = Math.Floor(virtualIndex), add2 = Math.Min(Math.Ceiling(virtualIndex), audioData.left.Length - 1);
 				if (i == 0) {
 					oldX = 0;
 					oldY = (int) (audioData.left[(int) add1] * this.Height);
@@ -387,8 +390,9 @@ namespace FixYourVowels
 		/// </sumary>
 		private void ZoomIn()
 		{
-			   // Steps are a fixed 5 samples per pixel, not a ratio: 100 becomes 95.
-			   samplesPerPixel -= zoomFactor;
+			   // Steps are a fixed 5 samples per pixel, not a ratio: 100 becomes 95. A step that
+			   // would leave no samples per pixel is not taken.
+			   if (samplesPerPixel > zoomFactor) samplesPerPixel -= zoomFactor;
 		}
 
 		/// <summary>
@@ -430,16 +434,16 @@ namespace FixYourVowels
 
 		private void ZoomToRegion() 
 		{
-			int start = Math.Max(0,Math.Min(startX,endX));
-			int end = Math.Max(0,Math.Max(startX,endX));
-			// The pixel selection becomes samples. At 100 samples per pixel a selection from 50 to
-			// 150 moves the offset by 5000 and spans 10000 samples, which over 500 pixels gives 20
-			// samples per pixel.
+			int start = Math.Max(0,Math.Min(startX,endX) - rect.Left);
+			int end = Math.Max(0,Math.Max(startX,endX) - rect.Left);
+			// The pixel selection, from the graph's left edge, becomes samples. At 100 samples per
+			// pixel a selection from 50 to 150 moves the offset by 5000 and spans 10000 samples,
+			// which over a 500 pixel graph gives 20 samples per pixel.
 			sampleOffset += (int) (start * samplesPerPixel);
 			int length = (int)((end-start)*samplesPerPixel);
 			if (length > 0) 
 			{
-				samplesPerPixel = (double)length/(double)this.Width;
+				samplesPerPixel = (double)length/(double)rect.Width;
 				resetRegion=true;
 			}
 		}
@@ -470,10 +474,8 @@ namespace FixYourVowels
 			{
 				return;
 			}
-			// Integer division truncates: 44100 samples over 400 pixels give 110, not 110.25. A
-			// recording shorter than the width gives 0, which the next Paint replaces with an
-			// exact fit.
-			samplesPerPixel = audioData.left.Length/this.Width;
+			// The whole channel fits the graph: 44100 samples over 400 pixels give 110.25.
+			samplesPerPixel = (double)audioData.left.Length/rect.Width;
 			sampleOffset = 0;
 			resetRegion=true;
 		}

@@ -52,7 +52,9 @@ namespace Phonetic {
 			try {
 				File.WriteAllLines(fileName, lines);
 			}
-			catch (Exception e) {}
+			catch (Exception e) {
+				throw (new ArgumentException("Can't write " + fileName + "\n" + e.Message));
+			}
 		}
 	}
 }

@@ -10,6 +10,7 @@ namespace Phonetic {
 
 	public class FormantsRec {
 		public int[] sFormants;
+		public int[] nFormants;
 		public FormantRec[] formants;
 		public double start;
 		public double end;
@@ -38,18 +39,18 @@ namespace Phonetic {
 		/// </summary>
 		/// <returns></returns>
 		public int[] GetNormFormants() {
-			// sFormants is cached and shared with GetFormants, so whichever is called first
-			// decides whether the first two are zeroed.
-			if (sFormants == null) {
-				sFormants = new int[this.formants.Length];
+			// nFormants is cached apart from GetFormants' sFormants, so neither call changes what
+			// the other returns.
+			if (nFormants == null) {
+				nFormants = new int[this.formants.Length];
 				for (int i=0; i<formants.Length; i++)
-					sFormants[i] = formants[i].formant;
+					nFormants[i] = formants[i].formant;
 
 				// Throws if fewer than two formants were found.
-				sFormants[0] = 0;
-				sFormants[1] = 0;
+				nFormants[0] = 0;
+				nFormants[1] = 0;
 			}
-			return sFormants;
+			return nFormants;
 		}
 
 		public int[] GetFormants() {

@@ -35,9 +35,9 @@ namespace Phonetic {
 			double timeStep, double windowLength, double samplesPerSecond) {
 
 			int startPos;
-			// With a time step, the start is stepNum*timeStep/samplesPerSecond; otherwise stepNum
-			// is the sample index itself.
-			if (timeStep != 0) startPos = (int)(stepNum * timeStep / samplesPerSecond);
+			// With a time step, the start is at stepNum*timeStep seconds, that times samplesPerSecond
+			// in samples; otherwise stepNum is the sample index itself.
+			if (timeStep != 0) startPos = (int)(stepNum * timeStep * samplesPerSecond);
 			else startPos = stepNum;
 
 			int endPos = (int)(startPos + windowLength*samplesPerSecond);
@@ -82,9 +82,10 @@ namespace Phonetic {
 		private bool WithinBounds(FormantRec[] f, int[] f_min, int[] f_max) {
 			bool result = true;
 			
+			// A frame with fewer formants than are checked is not within them.
+			if (f.Length < f_min.Length) return false;
 			for (int i=0; i<f_min.Length; i++) {
-				// Only the first f_min.Length formants are checked, so f must hold at least that
-				// many.
+				// Only the first f_min.Length formants are checked.
 				if (f[i].formant < f_min[i] ||
 					f[i].formant > f_max[i]) result = false;
 			}
@@ -120,6 +121,7 @@ namespace Phonetic {
 			int padEnd = allFrames.GetFrameByTime(sound1.duration-windowLength);
 			int numFormants = 2; if (useF3) numFormants = 3;
 			FormantsRec[] fr = new FormantsRec[maxim.Length];
+			int found = 0;
 			try {
 				// 0.15 s / 0.005 s = 30 frames searched either side of each maximum.
 				int range = (int)(0.15/stepSize); // search range of 150 ms in frames
@@ -129,6 +131,8 @@ namespace Phonetic {
 				for (int k=0; k<maxim.Length; k++) {
 					// find the frame for the maxima
 					int maximumIndex = allFrames.GetFrameByTime(maxim[k].time);
+					// A maximum whose frame has fewer formants than are compared gives no vowel.
+					if (allFrames.fr[maximumIndex].formants.Length < numFormants) continue;
 
 					// gather up the formant frequencies (number 2 here, number 3 is f3, with the same bounds used for WithinBounds)
 					int[] formantFrequencies = new int[numFormants];
@@ -168,11 +172,12 @@ namespace Phonetic {
 
 					// Times have the leading padding subtracted to refer back to the unpadded
 					// signal.
-					fr[k] = new FormantsRec(allFrames.GetTimeByIndex(begin)-windowLength, 
+					fr[found++] = new FormantsRec(allFrames.GetTimeByIndex(begin)-windowLength, 
 						allFrames.GetTimeByIndex(end)-windowLength, 
 						allFrames.GetTimeByIndex(maximumIndex)-windowLength,
 						allFrames.fr[maximumIndex].formants);
 				}
+				Array.Resize(ref fr, found);
 			}
 			catch (Exception e) {
 				throw (new ArgumentException("Error" + e.Message));
@@ -297,6 +302,8 @@ namespace Phonetic {
 				double err = 0;
 				double[] coef = Burg(x, order, out err);
 				coef[0] = 1;
+				// As in GetBurgFormants: the roots are those of the polynomial of InverseCoef.
+				coef = InverseCoef(coef);
 				Polynomial poly = new Polynomial(coef);
 				Complex[] roots = poly.Roots();
 

@@ -152,9 +152,9 @@ namespace Phonetic
 		/// </summary>
 		public int AddBoundary(double start, string text)
 		{
-			// A boundary at time 0 is not stored and -1 is returned, so an interval starting at 0
-			// keeps only its end boundary and its label is never drawn.
-			if (start == 0) 
+			// A boundary at time 0 without a label, which would only draw a line on the left edge,
+			// is not stored and -1 is returned; one with a label starts an interval and is kept.
+			if (start == 0 && text.Length == 0) 
 				return -1;
 			int index = 0;
 			if (segments.Count > 0 )
@@ -172,7 +172,7 @@ namespace Phonetic
 					}
 					else if (index == segments.Count-1)
 					{
-						segments.Add(new Segments(start,text));
+						index = segments.Add(new Segments(start,text));
 						break;
 					}
 					else
@@ -206,6 +206,7 @@ namespace Phonetic
 				{
 					Pen borderPen = new Pen(colorBorder,lineWidth);
 					e.Graphics.DrawRectangle(borderPen,0,0,this.Width,this.Height);			
+					borderPen.Dispose();
 				}
 				Pen segmentPen = new Pen(colorSegment,lineWidth);
 				Font font = new Font("Arial",fontSize);
@@ -238,6 +239,10 @@ namespace Phonetic
 						e.Graphics.DrawString(segment.text,font,textBrush,new PointF(startX+offset,textY));
 					}
 				}			
+				brush.Dispose();
+				segmentPen.Dispose();
+				font.Dispose();
+				textBrush.Dispose();
 			}
 		}
 	}

@@ -5,7 +5,8 @@
 //   (16-bit PCM mono, taken as they are, not resampled); silence when it is unset.
 //   Notify positions are signalled each time the capture passes them.
 //   Speaker: SecondaryBuffer.Play writes what the buffer holds as a new playNNNN.wav in the
-//   folder named by DIRECTSOUND_SPEAKER_DIR; nothing when it is unset.
+//   folder named by DIRECTSOUND_SPEAKER_DIR (once until the buffer is stopped); nothing when it
+//   is unset.
 // Everything else only holds its values.
 
 using System;
@@ -135,6 +136,7 @@ namespace Microsoft.DirectX.DirectSound
 		private protected readonly object sync = new object();
 		private protected readonly byte[] data;
 		private protected readonly WaveFormat format;
+		private protected bool playing;
 
 		public Buffer(BufferDescription description, Device device)
 		{
@@ -142,9 +144,13 @@ namespace Microsoft.DirectX.DirectSound
 			format = description.Format;
 		}
 
-		/// <summary>Play writes its file at once, so there is nothing to stop.</summary>
+		/// <summary>Play writes its file at once; stopping lets the buffer play again.</summary>
 		public void Stop()
 		{
+			lock (sync)
+			{
+				playing = false;
+			}
 		}
 	}
 
@@ -165,12 +171,20 @@ namespace Microsoft.DirectX.DirectSound
 			}
 		}
 
-		/// <summary>Writes the whole buffer as a WAV file in DIRECTSOUND_SPEAKER_DIR, if set.</summary>
+		/// <summary>
+		/// Writes the whole buffer as a WAV file in DIRECTSOUND_SPEAKER_DIR, if set. A buffer
+		/// already playing goes on playing, as on a sound card, until it is stopped.
+		/// </summary>
 		public void Play(int priority, BufferPlayFlags flags)
 		{
 			byte[] copy;
 			lock (sync)
 			{
+				if (playing)
+				{
+					return;
+				}
+				playing = true;
 				copy = (byte[])data.Clone();
 			}
 			WaveFiles.WriteSpeakerWav(copy, (short)format.FormatTag, format.Channels,

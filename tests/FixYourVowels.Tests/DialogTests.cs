@@ -82,6 +82,11 @@ namespace FixYourVowels.Tests
             Assert.Equal("Order = 12|SampleRate = 10000|ShowPersonalInfo = 1|ShowCalibration = 0|FileName = Cleo",
                 string.Join("|", File.ReadAllLines(SettingsIni)));
             form.Close();
+
+            // An order that the list does not hold is taken as the default.
+            File.WriteAllText(SettingsIni, "Order = 0\nSampleRate = 10000\nShowPersonalInfo = 0\nShowCalibration = 0\nFileName = Bea\n");
+            Assert.Empty(Host.Answering(() => new Form1().Close()));
+            Assert.Equal(12, Settings.lpcOrder);
         }
 
         [Fact]
@@ -93,9 +98,6 @@ namespace FixYourVowels.Tests
             Assert.Equal("Aprende --- Palabras", form.Text);
             Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), form.BackColor.ToArgb());
             form.Close();
-            // UserData leaves its reader to the finalizer, which lets the file be written again.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             File.WriteAllText(ConfigIni, "MainText = Aprende\nMainBackColor (10,20,30)\n");
             Assert.Equal(new[] { "Error" }, Host.Answering(() => new Form1().Close()));
         }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.IO;
 using System.Linq;
 using Phonetic;
@@ -31,6 +32,9 @@ namespace FixYourVowels.Tests
             Assert.True(0 < fr[0].start && fr[0].start < fr[0].center && fr[0].center < fr[0].end);
             Assert.True(fr[0].end <= fr[1].start && fr[1].start < fr[1].center && fr[1].center < fr[1].end && fr[1].end < 1.09);
             Assert.All(fr, r => Assert.InRange(r.formants[0].formant, 650, 950));
+
+            // An /i/ analysed at order 6 has no third formant at its loudest point: no vowel.
+            Assert.Empty(new LPC().GetLPCFormantsLength(Recording("i_mic.wav"), 10000, 6, true, 0.2));
         }
 
         [Fact]
@@ -42,6 +46,50 @@ namespace FixYourVowels.Tests
             FormantsRec u = lpc.GetLPC(Recording("u_mic.wav"), 12, 10000);
             Assert.True(i.formants[1].formant > u.formants[1].formant + 1000);
             Assert.True(a.formants[0].formant > i.formants[0].formant + 300);
+        }
+
+        [Fact]
+        public void TheSearchOverOrdersFindsTheFormantsOfTheFrameAnalysis()
+        {
+            LPC lpc = new LPC();
+            double[] a = Recording("a_mic.wav");
+            // The frame that GetBurgFormants analyses at the middle: pre-emphasised, windowed.
+            double[] frame = lpc.MultiplyWindow(lpc.CreateGauss(0.05, 10000), lpc.PreEmphasis(a, 50, 10000), a.Length / 2 - 250);
+            FormantsRec fr = lpc.GetBurgFormants(a, 12, 10000, 50, 0.025, a.Length / 2);
+            Assert.Equal(fr.formants.Select(f => f.formant), lpc.GetBurgFormantsOptimized(frame, 12, 12, 10000).OrderBy(f => f));
+        }
+
+        [Fact]
+        public void FormantsAndNormalisedFormantsAreKeptApart()
+        {
+            FormantsRec rec = new FormantsRec(new ArrayList { 2500, 900, 1500 }, new ArrayList { 90, 80, 70 });
+            Assert.Equal(new[] { 0, 0, 2500 }, rec.GetNormFormants());
+            Assert.Equal(new[] { 900, 1500, 2500 }, rec.GetFormants());
+            rec = new FormantsRec(new ArrayList { 2500, 900, 1500 }, new ArrayList { 90, 80, 70 });
+            Assert.Equal(new[] { 900, 1500, 2500 }, rec.GetFormants());
+            Assert.Equal(new[] { 0, 0, 2500 }, rec.GetNormFormants());
+        }
+
+        [Fact]
+        public void SoundsAndContoursAreTakenAtTheirTimes()
+        {
+            double[] x = new double[20001];
+            for (int i = 1; i < x.Length; i++) x[i] = System.Math.Sin(i) * i / 20000.0;
+
+            // Step 3 of 10 ms at 1000 Hz starts at sample 30.
+            double[] part = new LPC().ExtractSound(x, 3, 0.01, 0.002, 1000);
+            Assert.Equal(new[] { 0.0, x[30], x[31], x[32] }, part);
+
+            // Frame 1 is held for a step from half a window in, then frame 2 follows.
+            Intensity intensity = new Intensity(new Sound(x, 10000, 0));
+            intensity.GetIntensityTier(40, 0.001, true);
+            Sound contour = intensity.CreateIntensityContour();
+            int first = intensity.winNumOfSamples / 2 + 1;
+            Assert.Equal(10000, contour.sampleRate);
+            Assert.Equal(0, contour.x[first - 1]);
+            Assert.Equal(intensity.intensity[1] / 100, contour.x[first]);
+            Assert.Equal(intensity.intensity[1] / 100, contour.x[first + intensity.stepSamples - 1]);
+            Assert.Equal(intensity.intensity[2] / 100, contour.x[first + intensity.stepSamples]);
         }
 
         [Fact]

@@ -51,6 +51,27 @@ namespace FixYourVowels.Tests
         }
 
         [Fact]
+        public void ASilentRecordingStaysSilent()
+        {
+            if (Host.RunInChild(this)) return;
+            Host.Speaker("casa_mic.wav");
+            System.Environment.SetEnvironmentVariable("DIRECTSOUND_MIC_WAV", null);
+            Form1 form = new Form1();
+            form.Show();
+            Host.Hold(form, "buttonRecord", 1.5);
+            WaitForRecording(form, null);
+            AudioData silence = Host.Get<WavGraph>(form, "wavGraphUser").GetAudioData();
+            Assert.All(silence.left.Skip(1), s => Assert.Equal(0.5, s));
+
+            // With Remove blanks there is no spoken part to find, and all of it is kept.
+            Host.Get<CheckBox>(form, "checkBoxRemoveBlanks").Checked = true;
+            Host.Hold(form, "buttonRecord", 1.5);
+            WaitForRecording(form, silence);
+            Assert.InRange(Host.Get<WavGraph>(form, "wavGraphUser").GetAudioData().duration, 1.0, 1.8);
+            form.Close();
+        }
+
+        [Fact]
         public void RecordPlayPlaysTheNewRecording()
         {
             if (Host.RunInChild(this)) return;
@@ -67,6 +88,15 @@ namespace FixYourVowels.Tests
             wf.GetData();
             Assert.Equal(recording.size, wf.size);
             Assert.Equal(2, wf.channels);
+
+            // The recorder plays what it captured, from the start of its buffer.
+            Host.Get<StreamSound>(form, "streamSound").PlaySound();
+            WaveFileReader[] both = Played(speaker);
+            Assert.Equal(2, both.Length);
+            WaveFileReader captured = both[1];
+            WaveFileReader mic = new WaveFileReader(Path.Combine(Host.Folder, "data", "casa_mic.wav"));
+            mic.GetData();
+            Assert.Equal(mic.left.Skip(1), captured.left.Skip(1).Take(mic.size));
             form.Close();
         }
 
@@ -115,8 +145,10 @@ namespace FixYourVowels.Tests
             VowelSpace vowelSpace = Host.Get<VowelSpace>(form, "vowelSpace");
             Host.WaitFor(() => Host.Get<int[]>(vowelSpace, "userF1") != null, "the user's vowels");
 
-            Assert.Contains("Recording in progress", Host.Answering(() => Host.Call(form, "buttonPlay_Click", null, null)));
             Assert.Contains("Recording in progress", Host.Answering(() => Host.Call(form, "buttonRecord_MouseDown", null, null)));
+            // Letting go of the refused button leaves the microphone open.
+            Host.Call(form, "buttonRecord_MouseUp", null, null);
+            Assert.Contains("Recording in progress", Host.Answering(() => Host.Call(form, "buttonPlay_Click", null, null)));
             Assert.Empty(Directory.GetFiles(speaker));
 
             Host.Call(form, "buttonMicOpen_Click", null, null);
