@@ -104,7 +104,8 @@ namespace FixYourVowels
                 {
                     {
                         autoResetEvent.WaitOne();
-                        
+                        // The notification that ends a capture after Stop hands on nothing.
+                        if (!isReady) break;
                         // outputBufferSize/2 shorts covers the entire buffer read from position 0.
                         // Each chunk is therefore the full ring contents, not only the newest
                         // half.
@@ -195,7 +196,7 @@ namespace FixYourVowels
 
         /// <summary>
         /// The loop checks the flag only after the next notification, so capture ends up to half a
-        /// buffer later.
+        /// buffer later, and the samples of that notification are not handed on.
         /// </summary>
         public void Stop()
         {

@@ -154,6 +154,9 @@ namespace FixYourVowels.Tests
             Host.Call(form, "buttonMicOpen_Click", null, null);
             Host.Call(form, "buttonPlay_Click", null, null);
             Assert.Single(Directory.GetFiles(speaker));
+            // What the microphone hears as it closes is no recording.
+            Host.Pump(0.5);
+            Assert.Empty(Directory.GetFiles(Path.Combine(Host.Folder, "Users", "User")));
             form.Close();
         }
 
