@@ -145,10 +145,8 @@ namespace FixYourVowels.Tests
             VowelSpace vowelSpace = Host.Get<VowelSpace>(form, "vowelSpace");
             Host.WaitFor(() => Host.Get<int[]>(vowelSpace, "userF1") != null, "the user's vowels");
 
-            Assert.Contains("Recording in progress", Host.Answering(() => Host.Call(form, "buttonRecord_MouseDown", null, null)));
-            // Letting go of the refused button leaves the microphone open.
-            Host.Call(form, "buttonRecord_MouseUp", null, null);
             Assert.Contains("Recording in progress", Host.Answering(() => Host.Call(form, "buttonPlay_Click", null, null)));
+            Assert.Contains("Recording in progress", Host.Answering(() => Host.Call(form, "buttonRecord_MouseDown", null, null)));
             Assert.Empty(Directory.GetFiles(speaker));
 
             Host.Call(form, "buttonMicOpen_Click", null, null);

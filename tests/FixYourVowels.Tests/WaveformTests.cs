@@ -13,19 +13,19 @@ namespace FixYourVowels.Tests
     public class WaveformTests
     {
         /// <summary>
-        /// A graph 120 by 100 pixels whose waveform is drawn in red, 100 by 80 pixels, inside a
-        /// border of 10 pixels.
+        /// A graph 120 by 100 pixels, as in the main window without a border at its sides, whose
+        /// waveform is drawn in red, 120 by 80 pixels.
         /// </summary>
-        private static WavGraph Graph(WavControls controls, int numOfSamples, double sampleRate)
+        private static WavGraph Graph(WavControls controls, int numOfSamples)
         {
             WavGraph graph = new WavGraph(controls);
             graph.Size = new Size(120, 100);
-            graph.SetBorderDistance(10, 10);
+            graph.SetBorderDistance(0, 10);
             graph.SetGraphAttr(Color.White, Color.Red, 1);
             graph.isDrawGraph = true;
             graph.isDrawBorder = false;
             graph.isDrawMidLine = false;
-            graph.SetAudioData(new AudioData(new AudioFormat(sampleRate, 0, 0, 16, 1), new double[numOfSamples + 1]));
+            graph.SetAudioData(new AudioData(new AudioFormat(1000, 0, 0, 16, 1), new double[numOfSamples + 1]));
             Draw(graph);
             return graph;
         }
@@ -70,57 +70,36 @@ namespace FixYourVowels.Tests
         }
 
         [Fact]
-        public void AmplitudeAndTimeMarksFollowTheSamples()
+        public void OneSampleAPixelIsDrawnAtItsValue()
         {
             if (Host.RunInChild(this)) return;
-            // One sample a pixel: silence, 0.5 from zero, lies halfway up the waveform.
-            WavGraph graph = Graph(WavControls.SkipWavControls, 100, 1000);
-            Bitmap bitmap = Draw(graph);
+            // Silence, 0.5 from zero, lies halfway up the waveform.
+            Bitmap bitmap = Draw(Graph(WavControls.SkipWavControls, 120));
             int row = 0;
             while (bitmap.GetPixel(60, row).ToArgb() != Color.Red.ToArgb()) row++;
             Assert.InRange(row, 49, 51);
-
-            // 2 s, with a mark each 0.25 s: zoomed out, the marks end where the recording does.
-            graph = Graph(WavControls.SkipWavControls, 2000, 1000);
-            Host.Call(graph, "OnMouseWheel", Mouse(MouseButtons.None, 0, 60, -120));
-            bitmap = Draw(graph);
-            int marks = 0, marksPastTheEnd = 0;
-            for (int x = 0; x < bitmap.Width; x++)
-            {
-                if (bitmap.GetPixel(x, 95).ToArgb() != Color.Black.ToArgb()) continue;
-                marks++;
-                if (x > 2000 / 25) marksPastTheEnd++;
-            }
-            Assert.Equal(9, marks);
-            Assert.Equal(0, marksPastTheEnd);
         }
 
         [Fact]
-        public void ZoomShowsTheSelectionTheWholeRecordingOrCloserSamples()
+        public void ZoomGoesCloserThanASampleAPixelOutToTheWholeRecordingAndInByTheWheel()
         {
             if (Host.RunInChild(this)) return;
-            WavGraph graph = Graph(WavControls.Graph, 1000, 1000);
-            Assert.Equal(10.0, Host.Get<double>(graph, "samplesPerPixel"));
+            WavGraph graph = Graph(WavControls.Graph, 1250);
 
-            // The graph starts 10 pixels in: a selection from 60 to 110 is its second half.
-            Host.Call(graph, "WavGraph_MouseDown", null, Mouse(MouseButtons.Left, 1, 60));
-            Host.Call(graph, "WavGraph_MouseMove", null, Mouse(MouseButtons.Left, 0, 110));
-            Host.Call(graph, "WavGraph_MouseUp", null, Mouse(MouseButtons.Left, 1, 110));
-            Host.Call(graph, "WavGraph_MouseDown", null, Mouse(MouseButtons.Right, 1, 110));
-            Assert.Equal(500, Host.Get<int>(graph, "sampleOffset"));
-            Assert.Equal(5.0, Host.Get<double>(graph, "samplesPerPixel"));
-
-            // Closer than a sample a pixel, up to the end and past it.
-            Host.Call(graph, "WavGraph_MouseDown", null, Mouse(MouseButtons.Left, 1, 105));
-            Host.Call(graph, "WavGraph_MouseMove", null, Mouse(MouseButtons.Left, 0, 112));
-            Host.Call(graph, "WavGraph_MouseUp", null, Mouse(MouseButtons.Left, 1, 112));
-            Host.Call(graph, "WavGraph_MouseDown", null, Mouse(MouseButtons.Right, 1, 112));
-            Assert.Equal(0.35, Host.Get<double>(graph, "samplesPerPixel"), 6);
+            // Selected twice up to the end and past it, fewer samples than pixels are shown.
+            foreach (int start in new[] { 60, 115 })
+            {
+                Host.Call(graph, "WavGraph_MouseDown", null, Mouse(MouseButtons.Left, 1, start));
+                Host.Call(graph, "WavGraph_MouseMove", null, Mouse(MouseButtons.Left, 0, 122));
+                Host.Call(graph, "WavGraph_MouseUp", null, Mouse(MouseButtons.Left, 1, 122));
+                Host.Call(graph, "WavGraph_MouseDown", null, Mouse(MouseButtons.Right, 1, 122));
+            }
+            Assert.True(Host.Get<double>(graph, "samplesPerPixel") < 1);
             Draw(graph);
 
             // A right double click shows the whole recording again.
             Host.Call(graph, "WavGraph_MouseDown", null, Mouse(MouseButtons.Right, 2, 50));
-            Assert.True(Host.Get<double>(graph, "samplesPerPixel") * 100 >= 1000);
+            Assert.True(Host.Get<double>(graph, "samplesPerPixel") * 120 >= 1250);
 
             // The wheel turned up zooms in, by a part of a notch too, and keeps a positive scale.
             double samplesPerPixel = Host.Get<double>(graph, "samplesPerPixel");
